@@ -77,8 +77,8 @@ public class Menu : MonoBehaviour
                     .AddKeyword("Game")
                     .TagForChildDirectedTreatment(false)
                     .Build();
-                // Removing before adding keeps one handler per event on the shared instance, even
-                // when Start runs again after coming back from the game scene.
+                // Removing before adding keeps one handler per event of this menu on the shared
+                // instance; OnDestroy removes them when the menu goes.
                 rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
                 rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
                 rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
@@ -316,5 +316,11 @@ public class Menu : MonoBehaviour
         rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
         rewardBasedVideo.LoadAd(request2, "YOUR_REWARDED_AD_UNIT_ID");
+    }
+    void OnDestroy()
+    {
+        // The ad instance is shared, so a menu that goes leaves it.
+        RewardBasedVideoAd.Instance.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+        RewardBasedVideoAd.Instance.OnAdClosed -= HandleRewardBasedVideoClosed;
     }
 }

@@ -160,8 +160,8 @@ public class SpawnPlanets : MonoBehaviour
         int weakIndex = Random.Range(0, spawnedPlanets.Count);
         spawnedPlanets[weakIndex].GetComponent<Planet>().health = Random.Range(spaceShip.transform.parent.GetComponent<SpaceshipMain>().childSpaceships.Count - 2, spaceShip.transform.parent.GetComponent<SpaceshipMain>().childSpaceships.Count);
 
-        // A fleet of 2 can roll 0, so that case is redrawn to 1.
-        if (spawnedPlanets[weakIndex].GetComponent<Planet>().health == 0)
+        // A fleet of 1 or 2 can roll -1 or 0, so that case is redrawn to at least 1.
+        if (spawnedPlanets[weakIndex].GetComponent<Planet>().health <= 0)
             spawnedPlanets[weakIndex].GetComponent<Planet>().health = Random.Range(1, spaceShip.transform.parent.GetComponent<SpaceshipMain>().childSpaceships.Count);
 
         for (int i = 0; i < spawnedPlanets.Count; i++)
