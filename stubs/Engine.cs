@@ -224,7 +224,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
             {
-                if (script.enabled && script.alive && script.gameObject.activeInHierarchy && due(script))
+                if (script.enabled && script.gameObject.activeInHierarchy && due(script))
                 {
                     run(script);
                 }
@@ -289,7 +289,7 @@ namespace UnityEngine
             target.destroyed = true;
             target.transform.parent?.children.Remove(target.transform);
             GameObject.live.Remove(target);
-            routines.RemoveAll(r => r.owner.gameObject == target);
+            routines.RemoveAll(r => ReferenceEquals(r.owner.gameObject, target));
         }
     }
 }

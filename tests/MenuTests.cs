@@ -61,7 +61,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void BuyingTakesThePriceAndOwnsTheShip()
+    public void BuyingTakesThePriceAndOwnsTheShipButNotWithTooLittleMoney()
     {
         Start("Menu");
         PlayerPrefs.SetInt("money", 150);
@@ -70,16 +70,9 @@ public class MenuTests : Play
         Assert.Equal("50", Menu.moneyText.text);
         Assert.Equal(1, PlayerPrefs.GetInt("spaceship1"));
         Assert.True(Menu.selectBtn.activeSelf);
-    }
-
-    [Fact]
-    public void BuyingWithTooLittleMoneyChangesNothing()
-    {
-        Start("Menu");
-        PlayerPrefs.SetInt("money", 99);
-        Run("Menu.SpaceshipsBtn", "Menu.SpaceshipsRightBtn", "Menu.BuyBtn");
-        Assert.Equal(99, PlayerPrefs.GetInt("money"));
-        Assert.Equal(0, PlayerPrefs.GetInt("spaceship1"));
+        Run("Menu.SpaceshipsRightBtn", "Menu.BuyBtn");
+        Assert.Equal(50, PlayerPrefs.GetInt("money"));
+        Assert.Equal(0, PlayerPrefs.GetInt("spaceship2"));
         Assert.True(Menu.buyBtn.activeSelf);
     }
 
