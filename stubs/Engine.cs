@@ -105,7 +105,7 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         internal override bool alive => !gameObject.destroyed;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        internal virtual Component Clone() => (Component)MemberwiseClone();
+        internal Component Clone() => (Component)MemberwiseClone();
     }
 
     public class Behaviour : Component
@@ -116,13 +116,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
-
-        internal override Component Clone()
-        {
-            MonoBehaviour clone = (MonoBehaviour)base.Clone();
-            clone.started = false;
-            return clone;
-        }
 
         public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
 
