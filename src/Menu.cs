@@ -265,8 +265,9 @@ public class Menu : MonoBehaviour
     }
     public void WatchVideoBtn()
     {
-        // rewardBasedVideo is only set when the network was reachable at Start.
-        if (rewardBasedVideo.IsLoaded())
+        // rewardBasedVideo is only set when the network was reachable at Start; without it the
+        // button does nothing.
+        if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
         {
             rewardBasedVideo.Show();
         }
@@ -322,5 +323,11 @@ public class Menu : MonoBehaviour
         // The ad instance is shared, so a menu that goes leaves it.
         RewardBasedVideoAd.Instance.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         RewardBasedVideoAd.Instance.OnAdClosed -= HandleRewardBasedVideoClosed;
+        // The banner outlives the scene, so a menu that goes destroys its own, unless ClearAds
+        // already did.
+        if (bannerView != null && PlayerPrefs.GetInt("noads") == 0)
+        {
+            bannerView.Destroy();
+        }
     }
 }

@@ -123,7 +123,7 @@ public class SpaceshipChild : MonoBehaviour
     {
         if (!main.dead && move)
         {
-            if (main.shield)
+            if (main.shield && col.collider.name.StartsWith("planet"))
             {
                 main.shield = false;
                 transform.GetChild(2).gameObject.SetActive(false);

@@ -40,6 +40,7 @@ public class SpaceshipMain : MonoBehaviour
 
     //Reklamlar için
     private InterstitialAd interstitial;
+    private BannerView bannerView;
 
     //Sadece score text için
     public Text scoreText;
@@ -83,7 +84,7 @@ public class SpaceshipMain : MonoBehaviour
 
         if (Application.internetReachability != NetworkReachability.NotReachable && PlayerPrefs.GetInt("noads") == 0)
         {
-            BannerView bannerView = new BannerView("YOUR_BANNER_AD_UNIT_ID", AdSize.Banner, AdPosition.Bottom);
+            bannerView = new BannerView("YOUR_BANNER_AD_UNIT_ID", AdSize.Banner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
             bannerView.LoadAd(request);
             interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
@@ -240,7 +241,7 @@ public class SpaceshipMain : MonoBehaviour
 
     public void ShieldBtn()
     {
-        if (!shield && PlayerPrefs.GetInt("shield") > 0)
+        if (!shield && !dead && PlayerPrefs.GetInt("shield") > 0)
         {
             Camera.main.GetComponent<AudioSource>().PlayOneShot(shieldClip);
             PlayerPrefs.SetInt("shield", PlayerPrefs.GetInt("shield") - 1);
@@ -253,7 +254,7 @@ public class SpaceshipMain : MonoBehaviour
 
     public void ExplodeBtn()
     {
-        if (PlayerPrefs.GetInt("explode") > 0)
+        if (!dead && PlayerPrefs.GetInt("explode") > 0)
         {
             PlayerPrefs.SetInt("explode", PlayerPrefs.GetInt("explode") - 1);
             PlayerPrefs.Save();
@@ -279,6 +280,14 @@ public class SpaceshipMain : MonoBehaviour
     public void MenuBtn()
     {
         SceneManager.LoadScene("Menu");
+    }
+    void OnDestroy()
+    {
+        // The banner outlives the scene, so the game destroys its own when it goes.
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
     }
 
 }

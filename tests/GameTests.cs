@@ -180,6 +180,12 @@ public class GameTests : Play
         StartFromMenu();
         Run("SpaceshipMain.ShieldBtn");
         Assert.True(Leader.GetChild(2).gameObject.activeSelf);
+        // Something solid that is not a planet keeps the shield.
+        GameObject rock = new GameObject("Rock");
+        rock.AddComponent<BoxCollider2D>().transform.position = new Vector2(Leader.position.x, Leader.position.y + 0.5f);
+        Run("frames 2");
+        Assert.True(Fleet.shield);
+        Object.Destroy(rock);
         Planet planet = FlyInto(5);
         Run("frames 10");
         Assert.False(planet.GetComponent<BoxCollider2D>().enabled);

@@ -131,6 +131,17 @@ public class MenuTests : Play
         Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
         Run("Menu.PlayBtn");
         Assert.Equal(2, output.ToString().Split("Banner YOUR_BANNER_AD_UNIT_ID shows").Length - 1);
+        // Each scene that goes destroys its banner, so one is left.
+        output.GetStringBuilder().Clear();
+        Run("SpaceshipMain.RestartBtn", "SpaceshipMain.MenuBtn");
+        Assert.Equal(new[] { 2, 2 }, new[] { "shows", "is gone" }.Select(s => output.ToString().Split("Banner YOUR_BANNER_AD_UNIT_ID " + s).Length - 1));
+        // Offline at the menu's start, no video is loaded and the button does nothing.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Start("Menu");
+        Run("Menu.WatchVideoBtn");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.DoesNotContain("Exception", output.ToString());
+        Assert.Equal(new[] { 0 }, ShownScreens());
     }
 
     [Fact]
