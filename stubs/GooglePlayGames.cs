@@ -25,5 +25,8 @@ namespace GooglePlayGames
         }
 
         public void ShowLeaderboardUI(string board) => Debug.Log("Leaderboard " + board + ": best " + best.GetValueOrDefault(board));
+
+        /// <summary>For a test's own call only: a fresh start, with no score reported yet.</summary>
+        public static void ClearScores() => instance.best.Clear();
     }
 }

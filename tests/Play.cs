@@ -11,10 +11,11 @@ public abstract class Play
 {
     protected readonly StringWriter output = new StringWriter();
 
-    // No prefs and nothing left of another test, the kept music included.
+    // No prefs, no reported score and nothing left of another test, the kept music included.
     protected void Start(string scene)
     {
         PlayerPrefs.DeleteAll();
+        GooglePlayGames.PlayGamesPlatform.ClearScores();
         foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
         {
             UnityEngine.Object.Destroy(root.gameObject);
