@@ -23,7 +23,7 @@ public class Menu : MonoBehaviour
     public Text moneyText, hScoreText;
     public Image soundOnOffImage;
     public Sprite soundOn, soundOff;
-    private int spaceshipCount;
+    private int spaceshipIndex;
     private RewardBasedVideoAd rewardBasedVideo;
     private BannerView bannerView;
     // Use this for initialization
@@ -182,9 +182,9 @@ public class Menu : MonoBehaviour
     }
     public void SpaceshipsLeftBtn()
     {
-        if (spaceshipCount > 0)
+        if (spaceshipIndex > 0)
         {
-            spaceshipCount--;
+            spaceshipIndex--;
             CheckSpaceships();
         }
     }
@@ -192,9 +192,9 @@ public class Menu : MonoBehaviour
     {
         // The index stays between 0 and the last child, so the lookup in spaceshipMoneys stays in
         // range.
-        if (spaceshipCount < spaceshipsParent.transform.childCount - 1)
+        if (spaceshipIndex < spaceshipsParent.transform.childCount - 1)
         {
-            spaceshipCount++;
+            spaceshipIndex++;
             CheckSpaceships();
         }
     }
@@ -202,7 +202,7 @@ public class Menu : MonoBehaviour
     {
         for (int i = 0; i < spaceshipsParent.transform.childCount; i++)
         {
-            if (i == spaceshipCount)
+            if (i == spaceshipIndex)
             {
                 spaceshipsParent.transform.GetChild(i).gameObject.SetActive(true);
             }
@@ -212,7 +212,7 @@ public class Menu : MonoBehaviour
             }
         }
         // A value of 1 under "spaceship" plus the index means that ship is owned.
-        if (PlayerPrefs.GetInt("spaceship" + spaceshipCount) == 1)
+        if (PlayerPrefs.GetInt("spaceship" + spaceshipIndex) == 1)
         {
             buyBtn.SetActive(false);
             selectBtn.SetActive(true);
@@ -220,19 +220,19 @@ public class Menu : MonoBehaviour
         else
         {
             buyBtn.SetActive(true);
-            buyBtn.transform.GetChild(0).GetComponent<Text>().text = "BUY " + spaceshipMoneys[spaceshipCount];
+            buyBtn.transform.GetChild(0).GetComponent<Text>().text = "BUY " + spaceshipMoneys[spaceshipIndex];
             selectBtn.SetActive(false);
         }
     }
     public void BuyBtn()
     {
         // Nothing happens when there is too little money, and the balance can never go below zero.
-        if (PlayerPrefs.GetInt("money") >= spaceshipMoneys[spaceshipCount])
+        if (PlayerPrefs.GetInt("money") >= spaceshipMoneys[spaceshipIndex])
         {
             // The money is taken and the ship unlocked before the single Save, so both changes are
             // stored together.
-            PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") - spaceshipMoneys[spaceshipCount]);
-            PlayerPrefs.SetInt("spaceship" + spaceshipCount, 1);
+            PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") - spaceshipMoneys[spaceshipIndex]);
+            PlayerPrefs.SetInt("spaceship" + spaceshipIndex, 1);
             PlayerPrefs.Save();
             CheckSpaceships();
             moneyText.text = "" + PlayerPrefs.GetInt("money");
@@ -240,7 +240,7 @@ public class Menu : MonoBehaviour
     }
     public void SelectBtn()
     {
-        PlayerPrefs.SetInt("currentSpaceship", spaceshipCount);
+        PlayerPrefs.SetInt("currentSpaceship", spaceshipIndex);
         PlayerPrefs.Save();
         OpenScreen(0);
     }
