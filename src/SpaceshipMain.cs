@@ -60,26 +60,26 @@ public class SpaceshipMain : MonoBehaviour
         gameUI.SetActive(true);
         gameoverUI.SetActive(false);
 
-        GameObject soundTest = GameObject.Find("BackgroundMusic");
+        GameObject backgroundMusic = GameObject.Find("BackgroundMusic");
 
-        if (soundTest == null)
+        if (backgroundMusic == null)
         {
-            soundTest = Instantiate(backgroundMusicPrefab, Vector2.zero, Quaternion.identity);
-            soundTest.name = "BackgroundMusic";
-            DontDestroyOnLoad(soundTest);
+            backgroundMusic = Instantiate(backgroundMusicPrefab, Vector2.zero, Quaternion.identity);
+            backgroundMusic.name = "BackgroundMusic";
+            DontDestroyOnLoad(backgroundMusic);
         }
 
         if (PlayerPrefs.GetInt("sound") == 0)
         {
             GetComponent<AudioSource>().mute = false;
             Camera.main.GetComponent<AudioSource>().mute = false;
-            soundTest.GetComponent<AudioSource>().mute = false;
+            backgroundMusic.GetComponent<AudioSource>().mute = false;
         }
         else
         {
             GetComponent<AudioSource>().mute = true;
             Camera.main.GetComponent<AudioSource>().mute = true;
-            soundTest.GetComponent<AudioSource>().mute = true;
+            backgroundMusic.GetComponent<AudioSource>().mute = true;
         }
 
         if (Application.internetReachability != NetworkReachability.NotReachable && PlayerPrefs.GetInt("noads") == 0)
