@@ -143,8 +143,7 @@ public class Menu : MonoBehaviour
         }
         // Every AudioSource in the scene is set to the new state, which includes the persistent
         // background music.
-        AudioSource[] backgroundMusics = GameObject.FindObjectsOfType<AudioSource>();
-        foreach (AudioSource item in backgroundMusics)
+        foreach (AudioSource item in GameObject.FindObjectsOfType<AudioSource>())
         {
             if (PlayerPrefs.GetInt("sound") == 0)
             {

@@ -80,7 +80,7 @@ public class SpaceshipChild : MonoBehaviour
                 float xAxis = Mathf.Abs(mousePreviousPos.x - mouseCurrentPos.x);
                 float xSign = Mathf.Sign(mousePreviousPos.x - mouseCurrentPos.x);
 
-                rb.GetComponent<Rigidbody2D>().AddForce(Vector2.right * rotationSpeed * xAxis * -xSign);
+                rb.AddForce(Vector2.right * rotationSpeed * xAxis * -xSign);
                 mousePreviousPos = mouseCurrentPos;
             }
         }

@@ -258,15 +258,14 @@ public class SpaceshipMain : MonoBehaviour
         {
             PlayerPrefs.SetInt("explode", PlayerPrefs.GetInt("explode") - 1);
             PlayerPrefs.Save();
-            Planet[] p = FindObjectsOfType<Planet>();
-            foreach (Planet g in p)
+            foreach (Planet planet in FindObjectsOfType<Planet>())
             {
-                float distance = Vector2.Distance(new Vector2(0, g.transform.position.y),
+                float distance = Vector2.Distance(new Vector2(0, planet.transform.position.y),
                                              new Vector2(0, childSpaceships[0].transform.position.y));
 
                 if (distance < 6)
                 {
-                    g.GetComponent<Planet>().Explode();
+                    planet.Explode();
                 }
             }
             RefreshExtraTexts();
