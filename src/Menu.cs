@@ -73,7 +73,7 @@ public class Menu : MonoBehaviour
                     .Build();
                 bannerView.LoadAd(request);
                 rewardBasedVideo = RewardBasedVideoAd.Instance;
-                AdRequest request2 = new AdRequest.Builder()
+                AdRequest videoRequest = new AdRequest.Builder()
                     .AddKeyword("Game")
                     .TagForChildDirectedTreatment(false)
                     .Build();
@@ -83,7 +83,7 @@ public class Menu : MonoBehaviour
                 rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
                 rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
                 rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
-                rewardBasedVideo.LoadAd(request2, "YOUR_REWARDED_AD_UNIT_ID");
+                rewardBasedVideo.LoadAd(videoRequest, "YOUR_REWARDED_AD_UNIT_ID");
             }
         }
         // The rewarded video is requested here whatever the noads value is, so reward buttons
@@ -91,7 +91,7 @@ public class Menu : MonoBehaviour
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
             rewardBasedVideo = RewardBasedVideoAd.Instance;
-            AdRequest request2 = new AdRequest.Builder()
+            AdRequest videoRequest = new AdRequest.Builder()
                 .AddKeyword("game")
                 .TagForChildDirectedTreatment(false)
                 .Build();
@@ -99,7 +99,7 @@ public class Menu : MonoBehaviour
             rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
             rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
             rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
-            rewardBasedVideo.LoadAd(request2, "YOUR_REWARDED_AD_UNIT_ID");
+            rewardBasedVideo.LoadAd(videoRequest, "YOUR_REWARDED_AD_UNIT_ID");
         }
 
         PlayGamesPlatform.Activate();
@@ -309,13 +309,13 @@ public class Menu : MonoBehaviour
         // Loads the next video after one is closed; the close handler is not added again because
         // it is still subscribed from Start.
         rewardBasedVideo = RewardBasedVideoAd.Instance;
-        AdRequest request2 = new AdRequest.Builder()
+        AdRequest videoRequest = new AdRequest.Builder()
             .AddKeyword("game")
             .TagForChildDirectedTreatment(false)
             .Build();
         rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
-        rewardBasedVideo.LoadAd(request2, "YOUR_REWARDED_AD_UNIT_ID");
+        rewardBasedVideo.LoadAd(videoRequest, "YOUR_REWARDED_AD_UNIT_ID");
     }
     void OnDestroy()
     {
