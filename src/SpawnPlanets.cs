@@ -19,7 +19,7 @@ public class SpawnPlanets : MonoBehaviour
         yPosBlock = 25;
         main = FindObjectOfType<SpaceshipMain>();
         spawnedPlanets = new List<GameObject>();
-        createdPlanets(1);
+        createPlanets(1);
         refreshPlanetsHealth();
         yPos += Random.Range(2, 6);
     }
@@ -37,7 +37,7 @@ public class SpawnPlanets : MonoBehaviour
                 // A fresh list means lane checks and health only consider the row being built.
                 spawnedPlanets = new List<GameObject>();
 
-                createdPlanets(5);
+                createPlanets(5);
 
                 refreshPlanetsHealth();
 
@@ -48,7 +48,7 @@ public class SpawnPlanets : MonoBehaviour
             {
                 spawnedPlanets = new List<GameObject>();
 
-                createdPlanets(1);
+                createPlanets(1);
 
                 refreshPlanetsHealth();
 
@@ -57,7 +57,7 @@ public class SpawnPlanets : MonoBehaviour
         }
     }
 
-    void createdPlanets(int size)
+    void createPlanets(int size)
     {
         horizontalPos = new float[] { -2.4f, -1.2f, 0, 1.2f, 2.4f };
         // This draws lane index 0 to 4 for the five entries of horizontalPos.
