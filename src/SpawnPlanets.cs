@@ -61,7 +61,7 @@ public class SpawnPlanets : MonoBehaviour
     {
         horizontalPos = new float[] { -2.4f, -1.2f, 0, 1.2f, 2.4f };
         // This draws lane index 0 to 4 for the five entries of horizontalPos.
-        randomHorizontalPos = Random.Range(0, 5);
+        randomHorizontalPos = Random.Range(0, horizontalPos.Length);
 
         for (int i = 0; i < size; i++)
         {
@@ -130,7 +130,7 @@ public class SpawnPlanets : MonoBehaviour
             // sixth planet would loop forever.
             while (go.transform.position.x == spawnedPlanets[i].transform.position.x)
             {
-                randomHorizontalPos = Random.Range(0, 5);
+                randomHorizontalPos = Random.Range(0, horizontalPos.Length);
                 go.transform.position = new Vector2(horizontalPos[randomHorizontalPos], go.transform.position.y);
                 checkPositions(go);
             }
